@@ -1,0 +1,11 @@
+public enum GameState {
+	Initializing,
+	Building,
+	Processing,
+	CheckMoreSteps,
+	GameOver,
+	Menu,
+	Busy,
+	FigureReturningBack,
+	GamersTurn
+}

@@ -1,0 +1,42 @@
+// Stand-in for the ad network: keeps the ad unit ids and prints what it would show with which id.
+using System;
+
+public class GameAds {
+	private string _BannerId, _InterstitialId, _StaticInterstitialId, _VideoId;
+
+	public void InitAdmob(string bannerId, string interstitialId, string staticInterstitialId, string videoId){
+		this._BannerId = bannerId;
+		this._InterstitialId = interstitialId;
+		this._StaticInterstitialId = staticInterstitialId;
+		this._VideoId = videoId;
+		ShowWhileAdsEnabled("banner", bannerId);
+	}
+
+	public void ShowInterstitial(){
+		ShowWhileAdsEnabled("interstitial", this._InterstitialId);
+	}
+
+	public void ShowStaticInterstitial(){
+		ShowWhileAdsEnabled("static interstitial", this._StaticInterstitialId);
+	}
+
+	public void LoadVideo(){
+		Console.WriteLine("ads load video " + this._VideoId);
+	}
+
+	public void RemoveBanner(){
+		Console.WriteLine("ads remove banner " + this._BannerId);
+	}
+
+	//The video plays to its end.
+	public void ShowRewardBasedVideo(int reward){
+		Console.WriteLine("ads video " + this._VideoId);
+		GameManager.Instance.OnVideoWatched();
+	}
+
+	private void ShowWhileAdsEnabled(string kind, string id){
+		if(GameManager.AdsEnabled){
+			Console.WriteLine("ads " + kind + " " + id);
+		}
+	}
+}

@@ -1,0 +1,1 @@
+banner:B,int1:I1,int2:I2,video:V
