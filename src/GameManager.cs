@@ -1641,6 +1641,7 @@ public class GameManager : MonoBehaviour{
 		}
 
 		_CanSlide = true;
+		StartCoroutine(SlideIn());
 	}
 	
 	IEnumerator SlideIn(){

@@ -16,7 +16,9 @@ public class PlayTests {
 
 	[Fact]
 	public void StartingAGameBuildsTheGridAndDealsThreeFigures(){
-		string show = Game.Shows(new Game().Play("show", "press UIStartGame", "wait 1", "show"))[1];
+		string output = new Game().Play("show", "press UIStartGame", "wait 1", "show");
+		string show = Game.Shows(output)[1];
+		Assert.Contains("sound SoundFigureSlidesIn", output);
 		Assert.StartsWith(" UILevelScreen\n", show);
 		Assert.All(Game.Grid(show), row => Assert.Equal("..........", row));
 		Assert.Matches(@"lift: 0=\w+ 1=\w+ 2=\w+\n", show);
