@@ -725,7 +725,7 @@ public class GameManager : MonoBehaviour{
 					bool figure_ok = false;
 					for(int y = 0; y < fig.Height; y++){
 						for(int x = 0; x < fig.Width; x++){
-							if(	fig.Blueprint[y,x] > 0 && Grid[i+y,j+x] == 1){
+							if(	fig.Blueprint[y,x] > 0 && Grid[i+fig.Height-1-y,j+x] == 1){
 								figure_ok = true;
 							}
 						}
