@@ -1173,6 +1173,11 @@ public class GameManager : MonoBehaviour{
 
 	//----------------------------------------------Theme
 	public void UIApplyTheme(){
+		bool night = _Theme.Equals("night");
+		Camera.main.backgroundColor = night ? _NightBackground : _DayBackground;
+		foreach(GameObject btn in new GameObject[]{MuteBtnPauseScreen, UnmuteBtnPauseScreen, MuteBtnTitleScreen, UnmuteBtnTitleScreen}){
+			btn.GetComponent<Image>().color = night ? _NightMuteBtnColor : _DayMuteBtnColor;
+		}
 	}
 
 	public void UISwitchTheme(){

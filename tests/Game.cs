@@ -21,6 +21,13 @@ public class Game {
 		return new Game("launched_before=1\ncompleted=0\nsave=0;" + cells + ";" + lift + ";\n");
 	}
 
+	//free cells stand apart: a Dot fits, at 0,0 too; a Square3 does not
+	public static readonly string Checkerboard = string.Concat(Enumerable.Range(0, 10).Select(k => k % 2 == 0 ? "1.1.1.1.1.\n" : ".1.1.1.1.1\n"));
+
+	public static Game Stuck(int coins){
+		return Saved(Checkerboard, "Dot", "Square3", "Square3").With("coins=" + coins);
+	}
+
 	public Game With(string pref){
 		File.AppendAllText(this.Prefs, pref + "\n");
 		return this;

@@ -2,18 +2,11 @@ using System.Linq;
 using Xunit;
 
 public class GameOverTests {
-	//free cells stand apart: a Dot fits, at 0,0 too; a Square3 does not
-	static readonly string Checkerboard = string.Concat(Enumerable.Range(0, 10).Select(k => k % 2 == 0 ? "1.1.1.1.1.\n" : ".1.1.1.1.1\n"));
-
-	static Game Stuck(int coins){
-		return Game.Saved(Checkerboard, "Dot", "Square3", "Square3").With("coins=" + coins);
-	}
-
 	[Theory]
 	[InlineData(0, "New High Score!")]
 	[InlineData(5, "No Moves Left")]
 	public void WhenNoFigureFitsTheGameIsOver(int best, string header){
-		Game game = Stuck(0).With("best_score=" + best);
+		Game game = Game.Stuck(0).With("best_score=" + best);
 		string output = game.Play("drag 0 0 0", "wait 1", "show");
 		string show = Game.Shows(output)[0];
 		Assert.StartsWith(" UILevelScreen UIGameOverScreen ", show);
@@ -28,7 +21,7 @@ public class GameOverTests {
 	[Fact]
 	public void AFigureThatFitsOnlyAsItStandsKeepsTheGameGoing(){
 		//a Corner2UL fits at the top left, its mirror image nowhere
-		string grid = "..1.1.1.1.\n" + string.Join("\n", Checkerboard.Split('\n').Skip(1));
+		string grid = "..1.1.1.1.\n" + string.Join("\n", Game.Checkerboard.Split('\n').Skip(1));
 		string show = Game.Shows(Game.Saved(grid, "Corner2UL").Play("press UIShowNextMove", "wait 1", "show"))[0];
 		Assert.StartsWith(" UILevelScreen\n", show);
 	}
@@ -41,7 +34,7 @@ public class GameOverTests {
 
 	[Fact]
 	public void ReviveForCoinsClearsAnAreaAndAfterItGameOverGoesToTheTitle(){
-		string output = Stuck(250).Play("drag 0 0 0", "wait 1", "press ReviveCoins", "wait 1", "show", "drag 1 3 5", "wait 1", "show");
+		string output = Game.Stuck(250).Play("drag 0 0 0", "wait 1", "press ReviveCoins", "wait 1", "show", "drag 1 3 5", "wait 1", "show");
 		string[] shows = Game.Shows(output);
 		Revived(shows[0]);
 		Assert.Contains("CoinsGameText=50\n", shows[0]);
@@ -51,14 +44,14 @@ public class GameOverTests {
 
 	[Fact]
 	public void ReviveForCoinsWithTooFewDoesNothing(){
-		string show = Game.Shows(Stuck(199).Play("drag 0 0 0", "wait 1", "press ReviveCoins", "wait 1", "show"))[0];
+		string show = Game.Shows(Game.Stuck(199).Play("drag 0 0 0", "wait 1", "press ReviveCoins", "wait 1", "show"))[0];
 		Assert.StartsWith(" UILevelScreen UIGameOverScreen ", show);
 		Assert.Contains("CoinsGameText=199\n", show);
 	}
 
 	[Fact]
 	public void ReviveAfterAVideo(){
-		string output = Stuck(0).Play("drag 0 0 0", "wait 1", "press ReviveVideo", "wait 1", "show");
+		string output = Game.Stuck(0).Play("drag 0 0 0", "wait 1", "press ReviveVideo", "wait 1", "show");
 		Assert.Contains("ads video", output);
 		Revived(Game.Shows(output)[0]);
 	}
