@@ -647,7 +647,7 @@ public class GameManager : MonoBehaviour{
 		//1 - if last time we came to the end or press back
 		//0 - if last time we closed the game during the process (saved state?)
 		if(completed == 0){
-			LoadGame();
+			if(!LoadGame()){ GetNextFigures(); }
 		}else{
 			GetNextFigures();
 		}
