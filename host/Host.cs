@@ -40,15 +40,14 @@ public static class Host {
 			Wait(Number(c[1]));
 			return;
 		case "press":
-			MethodInfo button = typeof(GameManager).GetMethod(c[1]);
-			if(button == null){
+			if(typeof(GameManager).GetMethod(c[1]) == null){
 				Console.WriteLine("no button " + c[1]);
 			} else {
 				GameManager.Instance.Send(c[1], c.Skip(2).Select(n => (object)int.Parse(n)).ToArray());
 			}
 			break;
 		case "key":
-			Input.Key = KeyCode.Escape;
+			Input.Key = Enum.Parse<KeyCode>(c[1], true);
 			break;
 		case "down": case "move": case "up":
 			Touch(c[0] == "down" ? TouchPhase.Began : c[0] == "move" ? TouchPhase.Moved : TouchPhase.Ended, new Vector3(Number(c[1]), Number(c[2])));

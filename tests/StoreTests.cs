@@ -23,13 +23,14 @@ public class StoreTests {
 	public void PaidPurchasesAreDeliveredAndKept(){
 		Game game = Game.Saved(".111111111", "Dot", "Dot");
 		Environment.SetEnvironmentVariable("http_proxy", game.Proxy);
+		TextWriter console = Console.Out;
 		StringWriter output = new StringWriter();
 		Console.SetOut(output);
 		Console.SetIn(new StringReader(string.Join("\n", "press UIBuyDoubleCoins", "press UIBuyCoins 1", "press UINoAds", "press UIOpenStore",
 			"show", "press UIRestore", "drag 0 0 0", "wait 1", "show", "press UIBackToTitleScreen")));
 		IAP.Pays();
 		Host.Main(new[]{game.Prefs});
-		Console.SetOut(new StreamWriter(Console.OpenStandardOutput()));
+		Console.SetOut(console);
 		string[] shows = Game.Shows(output.ToString());
 		Assert.DoesNotMatch("RemoveAdsBtn|Coins2XBtn", shows[0].Split('\n')[0]); //nothing more of those to buy
 		Assert.Contains("CoinsTitleText=500\nCoinsGameText=500\n", shows[0]);
