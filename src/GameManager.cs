@@ -1313,7 +1313,7 @@ public class GameManager : MonoBehaviour{
 
 	public void UIRestart(){
 		PlayerPrefs.SetInt("completed", 1);
-		AdsObject.ShowInterstitial();
+		if(AdsEnabled){ AdsObject.ShowInterstitial(); }
 		SaveBestScore();
 		SceneManager.LoadScene("main");
 	}

@@ -9,15 +9,17 @@ public class GameAds {
 		this._InterstitialId = interstitialId;
 		this._StaticInterstitialId = staticInterstitialId;
 		this._VideoId = videoId;
-		ShowWhileAdsEnabled("banner", bannerId);
+		if(GameManager.AdsEnabled){
+			Console.WriteLine("ads banner " + bannerId);
+		}
 	}
 
 	public void ShowInterstitial(){
-		ShowWhileAdsEnabled("interstitial", this._InterstitialId);
+		Console.WriteLine("ads interstitial " + this._InterstitialId);
 	}
 
 	public void ShowStaticInterstitial(){
-		ShowWhileAdsEnabled("static interstitial", this._StaticInterstitialId);
+		Console.WriteLine("ads static interstitial " + this._StaticInterstitialId);
 	}
 
 	public void LoadVideo(){
@@ -32,11 +34,5 @@ public class GameAds {
 	public void ShowRewardBasedVideo(int reward){
 		Console.WriteLine("ads video " + this._VideoId);
 		GameManager.Instance.OnVideoWatched();
-	}
-
-	private void ShowWhileAdsEnabled(string kind, string id){
-		if(GameManager.AdsEnabled){
-			Console.WriteLine("ads " + kind + " " + id);
-		}
 	}
 }

@@ -27,7 +27,7 @@ public class StoreTests {
 		StringWriter output = new StringWriter();
 		Console.SetOut(output);
 		Console.SetIn(new StringReader(string.Join("\n", "press UIBuyDoubleCoins", "press UIBuyCoins 1", "press UINoAds", "press UIOpenStore",
-			"show", "press UIRestore", "drag 0 0 0", "wait 1", "show", "press UIBackToTitleScreen")));
+			"show", "press UIRestore", "drag 0 0 0", "wait 1", "show", "press UIRestart", "wait 1", "press UIBackToTitleScreen")));
 		IAP.Pays();
 		Host.Main(new[]{game.Prefs});
 		Console.SetOut(console);
@@ -36,7 +36,7 @@ public class StoreTests {
 		Assert.Contains("CoinsTitleText=500\nCoinsGameText=500\n", shows[0]);
 		Assert.Equal(2, output.ToString().Split("ads remove banner").Length - 1); //bought, then restored
 		Assert.Contains("CoinsGameText=502\n", shows[1]); //2 coins a line
-		Assert.DoesNotContain("ads interstitial", shows[1]);
+		Assert.DoesNotContain("ads interstitial", output.ToString()); //not at restart nor back at the title
 		string relaunched = game.Play("press UIOpenStore", "show");
 		Assert.EndsWith(" StoreUI", Game.Shows(relaunched)[0].Split('\n')[0]); //the title, its store without them
 		Assert.DoesNotContain("ads banner", relaunched);
