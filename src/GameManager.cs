@@ -670,7 +670,7 @@ public class GameManager : MonoBehaviour{
 	}
 
 	void BuildFigures() {
-		int countStructures = (int)Builder.FigureNames.Length;
+		int countStructures = Builder.FigureNames.Length;
 
 		this.TotalFigures = sum(Builder.CountOfFigures);
 		this.ProposedFigures = new List<Figure>(); //empty list
@@ -825,7 +825,7 @@ public class GameManager : MonoBehaviour{
 			//store the ORIGINAL position of the figure when we've just started
 			this.FigureStartPosition = gameObject.transform.position;
 
-			var component = gameObject.GetComponent<FigureObjectProperties>() as FigureObjectProperties;
+			var component = gameObject.GetComponent<FigureObjectProperties>();
 			if (component != null) {
 				_Offset = touchPosition - gameObject.transform.position;
 				this.SelectedFigure = component.AssociatedFigure;
