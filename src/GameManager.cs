@@ -370,9 +370,9 @@ public class GameManager : MonoBehaviour{
 
 	IEnumerator ReviveAfterDelay(){
 		yield return new WaitForSeconds(0.4f);
-		int xs = UnityEngine.Random.Range(1, 4), ys = UnityEngine.Random.Range(1, 4);
-		for(int i = ys; i < ys + 5; i++){
-			for(int j = xs; j < xs + 5; j++){
+		int left = UnityEngine.Random.Range(1, 4), bottom = UnityEngine.Random.Range(1, 4);
+		for(int i = bottom; i < bottom + 5; i++){
+			for(int j = left; j < left + 5; j++){
 				GameObject HoleBlock = GridMap[i, j];
 				MapBlock HoleBlockScript = HoleBlock.GetComponent<MapBlock>();
 				if(HoleBlockScript.Occupied == true ){
@@ -690,11 +690,11 @@ public class GameManager : MonoBehaviour{
 	}
 
 	int sum(int[] array){
-		int summary = 0;
+		int total = 0;
 		for(int i = 0; i < array.Length; i++){
-			summary += array[i];
+			total += array[i];
 		}
-		return summary;
+		return total;
 	}
 
 	void StateHandlerCheckMoreSteps() {
@@ -821,20 +821,20 @@ public class GameManager : MonoBehaviour{
 			if (!hit.transform.gameObject.tag.Equals("Frame")) {
 				return;//not a frame
 			}
-			GameObject gameObject = hit.transform.gameObject;
+			GameObject figureObject = hit.transform.gameObject;
 			//store the ORIGINAL position of the figure when we've just started
-			this.FigureStartPosition = gameObject.transform.position;
+			this.FigureStartPosition = figureObject.transform.position;
 
-			var component = gameObject.GetComponent<FigureObjectProperties>();
+			var component = figureObject.GetComponent<FigureObjectProperties>();
 			if (component != null) {
-				_Offset = touchPosition - gameObject.transform.position;
+				_Offset = touchPosition - figureObject.transform.position;
 				this.SelectedFigure = component.AssociatedFigure;
-				gameObject.transform.parent = null;
+				figureObject.transform.parent = null;
 				//!!! reset the scale to full size instead of on-slider scale
 				this.SelectedFigure.FigureObject.transform.localScale = Vector3.one;
 
-				UnityEngine.Transform transform = gameObject.transform.Find("Blocks");
-				foreach (UnityEngine.Transform child in transform) {
+				UnityEngine.Transform blocks = figureObject.transform.Find("Blocks");
+				foreach (UnityEngine.Transform child in blocks) {
 					var props = child.GetComponent<BlockProperties>();
 					props.Squeeze();
 				}
