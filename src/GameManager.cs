@@ -1664,9 +1664,8 @@ public class GameManager : MonoBehaviour{
 		UnityEngine.Transform block = figure.transform.Find("Blocks");
 		block.localPosition = Vector3.zero;
 		float sumX = 0, sumY = 0;
-		UnityEngine.Transform children_this = block.transform;
 		int countx = 0, county = 0;
-		foreach (UnityEngine.Transform child in children_this) {
+		foreach (UnityEngine.Transform child in block) {
 			bool in_array = false;
 			for(int i = 0; i < 25; i++){
 				if(child.transform.localPosition.x == xs[i]){
